@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class CFX_Demo_RotateCamera : MonoBehaviour
+{
+	public Transform rotationCenter;
+	public float speed = 30f;
+	/// <summary>
+	/// Static, so one flag stops every instance.
+	/// </summary>
+	public static bool rotating = true;
+
+	void Update ()
+	{
+		if (rotating)
+			transform.RotateAround (rotationCenter.position, Vector3.up, speed * Time.deltaTime);
+	}
+}
