@@ -7,11 +7,12 @@ public class GameManager : MonoBehaviour {
 
     private void Update()
     {
-        // The first click hides the parent of the first Text found and sets Ball.Move.
+        // The first click hides the parent of the first Text found and starts the ball, as GameMaster does.
         if (!gameStarted && Input.GetMouseButtonDown(0))
         {
             FindObjectOfType<Text>().transform.parent.gameObject.SetActive(false);
-            Ball.Move = gameStarted = true;
+            FindObjectOfType<BallManager>().FirstStep();
+            gameStarted = true;
         }
     }
 }

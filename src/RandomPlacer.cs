@@ -136,6 +136,8 @@ public class RandomPlacer : MonoBehaviour {
                 case 5:
                     tempPrefab.transform.position = prefabLocations[locationOccupied[k]].position + new Vector3(0, -0.05f, 0);
                     tempPrefab.transform.rotation = prefabLocations[locationOccupied[k]].rotation;
+                    tempPrefab.AddComponent<Animations>();
+                    tempPrefab.GetComponent<Animations>().animatedGO = tempPrefab;
                     tempPrefab.AddComponent<wallAnimator>();
                     // Swings 15 degrees either side of its starting yaw.
                     tempPrefab.GetComponent<wallAnimator>().endingAngle = 15f;

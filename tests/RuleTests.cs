@@ -1,0 +1,82 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static JobTests;
+
+/// <summary>The rules and branches that the jobs rest on.</summary>
+public class RuleTests
+{
+    public RuleTests() => Host.Start();
+
+    [Fact]
+    public void BallIsBoughtOnlyWithAPositiveMultipleOfFiveAndChosenFreeOnceUnlocked()
+    {
+        static string Texture() => Line(Run("click Play", "click 1", "inspect Ball"), "ball =");
+        Assert.Contains("    2 (0, 0, 0)\n      Lock", Run("click 2", "show"));
+        Assert.Equal(0, PlayerPrefs.GetInt("DiamondScore"));
+        PlayerPrefs.SetInt("DiamondScore", 7);
+        var show = Run("load Menu", "click 1", "click 3", "show");
+        Assert.Contains("Diamonds (0, 0, 0) \"7\"", show);
+        Assert.Contains("    3 (0, 0, 0)\n      Lock", show);
+        Assert.Contains("texture Ball 1,", Texture());
+        PlayerPrefs.SetString("BallUnlock 2", "1");
+        Assert.Contains("Diamonds (0, 0, 0) \"7\"", Run("load Menu", "click 3", "show"));
+        Assert.Contains("texture Ball 3,", Texture());
+    }
+
+    [Fact]
+    public void PickupsScoreAndTakeThePieceBelow()
+    {
+        LoadWith("ExtraPoint");
+        Assert.Contains("Sound: Extra Point", Run("tap", "hit ExtraPoint"));
+        var show = Run("show");
+        Assert.Contains("Score (0, 0, 0) \"2\"", show);
+        Assert.Equal(3, Line(Run("inspect Block 1"), "destroyedBlocks").Split(", ").Length);
+        LoadWith("Diamond");
+        var hit = Run("tap", "hit Diamond");
+        Assert.DoesNotContain("Sound", hit);
+        show = Run("show");
+        Assert.Contains("Score (0, 0, 0) \"1\"", show);
+        Assert.Contains("Diamonds (0, 0, 0) \"1\"", show);
+        Assert.Equal(1, PlayerPrefs.GetInt("DiamondScore"));
+        Assert.Equal(3, Line(Run("inspect Block 1"), "destroyedBlocks").Split(", ").Length);
+    }
+
+    [Fact]
+    public void AboveLevel32AHitPieceTakesItsPrefabAlong()
+    {
+        foreach (var (level, left) in new[] { ("32", 4), ("33", 3) })
+        {
+            Run("load " + level, "tap", "hit Piece 1");
+            var gm = Run("inspect Game Master");
+            Assert.Equal(left, Line(gm, "instantiatedPrefab").Split(", ").Length);
+            Assert.Equal(left, Placed(Run("show")).Length);
+            Assert.Contains("destroyedBlocks = [Piece 2, Piece 3, Piece 4]", Run("inspect Block 1"));
+        }
+    }
+
+    [Fact]
+    public void NoDeathOnceTheLevelIsPassed()
+    {
+        LoadWith("Obstacle 1");
+        Run("tap");
+        BreakBlock();
+        BreakBlock();
+        Run("wait 1");
+        Assert.DoesNotContain("Brick Break", Run("hit Obstacle 1", "wait 1"));
+        Assert.Contains("Ball (", Run("show"));
+    }
+
+    [Fact]
+    public void SwingingObstacleTurnsBackAtItsBounds()
+    {
+        LoadWith("Obstacle 3");
+        var start = Vector(Run("inspect Obstacle 3"), "localRotation")[1] - 0.4f;
+        var yaws = Enumerable.Range(0, 60).Select(_ => Run("wait 0.1", "inspect Obstacle 3")).ToList();
+        var turned = yaws.Select(y => Vector(y, "localRotation")[1] - start).ToList();
+        Assert.InRange(turned.Max(), 15, 21);
+        Assert.InRange(turned.Min(), -16, -14);
+        Assert.All(yaws.Select(y => Vector(y, "localPosition")), p => Assert.Equal(1.5, Math.Sqrt(p[0] * p[0] + p[2] * p[2]), 0.01));
+    }
+}
