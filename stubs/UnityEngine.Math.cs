@@ -153,21 +153,8 @@ public static class Mathf
 {
     public const float Infinity = float.PositiveInfinity;
 
-    /// <summary>Smooth value noise in 0..1: a hashed value at each whole point, blended between them.</summary>
-    public static float PerlinNoise(float x, float y)
-    {
-        static float At(int i, int j)
-        {
-            var h = unchecked(i * 374761393 + j * 668265263);
-            h = unchecked((h ^ (h >> 13)) * 1274126177);
-            return (h & 0xffff) / 65535f;
-        }
-        static float Smooth(float t) => t * t * (3 - 2 * t);
-        int i = (int)MathF.Floor(x), j = (int)MathF.Floor(y);
-        float u = Smooth(x - i), v = Smooth(y - j);
-        float bottom = At(i, j) + (At(i + 1, j) - At(i, j)) * u, top = At(i, j + 1) + (At(i + 1, j + 1) - At(i, j + 1)) * u;
-        return bottom + (top - bottom) * v;
-    }
+    /// <summary>Smooth noise in 0..1, computed from its arguments.</summary>
+    public static float PerlinNoise(float x, float y) => (MathF.Sin(x * 1.3f + MathF.Sin(y * 0.7f) * 2) + 1) / 2;
 }
 
 public static class Random

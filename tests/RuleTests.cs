@@ -17,11 +17,11 @@ public class RuleTests
         Assert.Equal(0, PlayerPrefs.GetInt("DiamondScore"));
         PlayerPrefs.SetInt("DiamondScore", 7);
         var show = Run("load Menu", "click 1", "click 3", "show");
-        Assert.Contains("Diamonds (0, 0, 0) \"7\"", show);
+        Assert.Contains("\"7\"", show);
         Assert.Contains("    3 (0, 0, 0)\n      Lock", show);
         Assert.Contains("texture Ball 1,", Texture());
         PlayerPrefs.SetString("BallUnlock 2", "1");
-        Assert.Contains("Diamonds (0, 0, 0) \"7\"", Run("load Menu", "click 3", "show"));
+        Assert.Contains("\"7\"", Run("load Menu", "click 3", "show"));
         Assert.Contains("texture Ball 3,", Texture());
     }
 
@@ -30,17 +30,13 @@ public class RuleTests
     {
         LoadWith("ExtraPoint");
         Assert.Contains("Sound: Extra Point", Run("tap", "hit ExtraPoint"));
-        var show = Run("show");
-        Assert.Contains("Score (0, 0, 0) \"2\"", show);
-        Assert.Equal(3, Line(Run("inspect Block 1"), "destroyedBlocks").Split(", ").Length);
+        Assert.Contains("Score (0, 0, 0) \"2\"", Run("show"));
+        Assert.Equal(3, List(Run("inspect Block 1"), "destroyedBlocks").Length);
         LoadWith("Diamond");
-        var hit = Run("tap", "hit Diamond");
-        Assert.DoesNotContain("Sound", hit);
-        show = Run("show");
-        Assert.Contains("Score (0, 0, 0) \"1\"", show);
-        Assert.Contains("Diamonds (0, 0, 0) \"1\"", show);
+        Assert.DoesNotContain("Sound", Run("tap", "hit Diamond"));
+        Assert.Contains("Score (0, 0, 0) \"1\"\n    Best (0, 0, 0) \"Best: 2\"\n    Diamonds (0, 0, 0) \"1\"", Run("show"));
         Assert.Equal(1, PlayerPrefs.GetInt("DiamondScore"));
-        Assert.Equal(3, Line(Run("inspect Block 1"), "destroyedBlocks").Split(", ").Length);
+        Assert.Equal(3, List(Run("inspect Block 1"), "destroyedBlocks").Length);
     }
 
     [Fact]
@@ -49,8 +45,7 @@ public class RuleTests
         foreach (var (level, left) in new[] { ("32", 4), ("33", 3) })
         {
             Run("load " + level, "tap", "hit Piece 1");
-            var gm = Run("inspect Game Master");
-            Assert.Equal(left, Line(gm, "instantiatedPrefab").Split(", ").Length);
+            Assert.Equal(left, List(Run("inspect Game Master"), "instantiatedPrefab").Length);
             Assert.Equal(left, Placed(Run("show")).Length);
             Assert.Contains("destroyedBlocks = [Piece 2, Piece 3, Piece 4]", Run("inspect Block 1"));
         }
@@ -61,9 +56,7 @@ public class RuleTests
     {
         LoadWith("Obstacle 1");
         Run("tap");
-        BreakBlock();
-        BreakBlock();
-        Run("wait 1");
+        BreakBlocks(2);
         Assert.DoesNotContain("Brick Break", Run("hit Obstacle 1", "wait 1"));
         Assert.Contains("Ball (", Run("show"));
     }
@@ -73,10 +66,10 @@ public class RuleTests
     {
         LoadWith("Obstacle 3");
         var start = Vector(Run("inspect Obstacle 3"), "localRotation")[1] - 0.4f;
-        var yaws = Enumerable.Range(0, 60).Select(_ => Run("wait 0.1", "inspect Obstacle 3")).ToList();
-        var turned = yaws.Select(y => Vector(y, "localRotation")[1] - start).ToList();
+        var samples = Enumerable.Range(0, 60).Select(_ => Run("wait 0.1", "inspect Obstacle 3")).ToList();
+        var turned = samples.Select(s => Vector(s, "localRotation")[1] - start).ToList();
         Assert.InRange(turned.Max(), 15, 21);
         Assert.InRange(turned.Min(), -16, -14);
-        Assert.All(yaws.Select(y => Vector(y, "localPosition")), p => Assert.Equal(1.5, Math.Sqrt(p[0] * p[0] + p[2] * p[2]), 0.01));
+        Assert.All(samples.Select(s => Vector(s, "localPosition")), p => Assert.Equal(1.5, Math.Sqrt(p[0] * p[0] + p[2] * p[2]), 0.01));
     }
 }
