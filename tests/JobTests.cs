@@ -247,7 +247,9 @@ public class JobTests
     public void EffectsSpinScatterAndOrbit()
     {
         Assert.NotEqual(0, Vector(Run("load 1", "tap", "hit Piece 1", "inspect Block Destroy(Clone)"), "localRotation")[2]);
-        var start = Vector(Run("hit TopSpikes", "inspect Ball Piece 1"), "localPosition");
+        var piece = Run("hit TopSpikes", "inspect Ball Piece 1");
+        var start = Vector(piece, "localPosition");
+        Assert.NotEqual(0, Vector(piece, "localRotation")[1]);
         var moved = Vector(Run("set Ball Piece 1 CFX_Demo_RandomDirectionTranslate gravity true", "wait 0.2", "inspect Ball Piece 1"), "localPosition");
         Assert.True(Math.Abs(moved[0]) + Math.Abs(moved[2]) > Math.Abs(start[0]) + Math.Abs(start[2]) && moved[1] < start[1]);
         var orbiting = Run("load Menu", "show");
