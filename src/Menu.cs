@@ -53,8 +53,8 @@ public class Menu : MonoBehaviour {
         // The pressed button's name must be a 1-based integer, or int.Parse throws.
         int currentBall = int.Parse(EventSystem.current.currentSelectedGameObject.name);
 
-        // Spends 5 diamonds only when the count is a positive multiple of 5, e.g. 10 becomes 5.
-        if ( (numDiamond % 5) == 0 && numDiamond > 0 ) {
+        // Spends 5 diamonds on a locked ball only when the count is a positive multiple of 5, e.g. 10 becomes 5.
+        if ( (numDiamond % 5) == 0 && numDiamond > 0 && PlayerPrefs.GetString("BallUnlock " + (currentBall - 1)) != "1" ) {
             activeBall = currentBall - 1;
             numDiamond -= 5;
             PlayerPrefs.SetInt("DiamondScore", numDiamond);

@@ -42,6 +42,9 @@ public class wallAnimator : MonoBehaviour {
 
         EulerAngle = transform.localEulerAngles;
 
+        // Measured from the starting yaw, so bounds below 0 or above 360 are met too.
+        EulerAngle.y = startingAngle.y + Mathf.DeltaAngle(startingAngle.y, EulerAngle.y);
+
         // Pivots around the parent's position captured in Start.
         transform.RotateAround(holderPos, Vector3.up, 20 * Time.deltaTime * speed);
 

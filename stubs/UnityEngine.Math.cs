@@ -153,6 +153,9 @@ public static class Mathf
 {
     public const float Infinity = float.PositiveInfinity;
 
+    /// <summary>The shortest turn from a to b, in -180..180.</summary>
+    public static float DeltaAngle(float a, float b) => ((b - a) % 360 + 540) % 360 - 180;
+
     /// <summary>Smooth noise in 0..1, computed from its arguments.</summary>
     public static float PerlinNoise(float x, float y) => (MathF.Sin(x * 1.3f + MathF.Sin(y * 0.7f) * 2) + 1) / 2;
 }

@@ -21,7 +21,8 @@ public class RuleTests
         Assert.Contains("    3 (0, 0, 0)\n      Lock", show);
         Assert.Contains("texture Ball 1,", Texture());
         PlayerPrefs.SetString("BallUnlock 2", "1");
-        Assert.Contains("\"7\"", Run("load Menu", "click 3", "show"));
+        PlayerPrefs.SetInt("DiamondScore", 10);
+        Assert.Contains("\"10\"", Run("load Menu", "click 3", "show"));
         Assert.Contains("texture Ball 3,", Texture());
     }
 
@@ -71,5 +72,8 @@ public class RuleTests
         Assert.InRange(turned.Max(), 15, 21);
         Assert.InRange(turned.Min(), -16, -14);
         Assert.All(samples.Select(s => Vector(s, "localPosition")), p => Assert.Equal(1.5, Math.Sqrt(p[0] * p[0] + p[2] * p[2]), 0.01));
+        new GameObject("Wall").AddComponent<wallAnimator>().endingAngle = 15;
+        var yaws = Enumerable.Range(0, 60).Select(_ => Vector(Run("wait 0.1", "inspect Wall"), "localRotation")[1]);
+        Assert.InRange(yaws.Min(y => Mathf.DeltaAngle(0, y)), -16, -14);
     }
 }
