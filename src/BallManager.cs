@@ -86,7 +86,7 @@ public class BallManager : MonoBehaviour
                 gm.audioSource.PlayOneShot(gm.brickBreak);
                 gameObject.SetActive(false);
                 //Pieces of Ball 
-                GameObject ballPiecesGo = Instantiate(ballPieces, transform.position, Quaternion.identity);
+                Instantiate(ballPieces, transform.position, Quaternion.identity);
                 Invoke("RestartingTheLevel", 0.5f);
             }
         }
@@ -115,7 +115,7 @@ public class BallManager : MonoBehaviour
                 isCollided = false;
                 RemovingAssociatedGoFromBlocksList(other.gameObject.GetComponent<getDownObject>().belowGO);
                 Destroy(other.gameObject);
-                tempParticle2 = Instantiate(blockDestroy.gameObject, transform.localPosition - Vector3.up, Quaternion.identity); ;
+                tempParticle2 = Instantiate(blockDestroy.gameObject, transform.localPosition - Vector3.up, Quaternion.identity);
                 Destroy(tempParticle2, 1f);
                 CheckingCompletionofBlock();
             }
@@ -124,7 +124,7 @@ public class BallManager : MonoBehaviour
                 isCollided = false;
                 RemovingAssociatedGoFromBlocksList(other.gameObject.GetComponent<getDownObject>().belowGO);
                 Destroy(other.gameObject);
-                tempParticle1 = Instantiate(blockDestroy.gameObject, transform.localPosition - Vector3.up, Quaternion.identity); ;
+                tempParticle1 = Instantiate(blockDestroy.gameObject, transform.localPosition - Vector3.up, Quaternion.identity);
                 Destroy(tempParticle1, 1f);
                 CheckingCompletionofBlock();
 
