@@ -17,7 +17,7 @@ public class Cylinder : MonoBehaviour {
         for (int i = 1; i < this.transform.childCount; i++)
         {
 
-            this.transform.GetChild(i).position = new Vector3(transform.position.x, 1 * circleToPlace, transform.position.z);
+            this.transform.GetChild(i).position = new Vector3(transform.position.x, circleToPlace, transform.position.z);
             circleToPlace -= distanceBtwCircles;
 
         }

@@ -87,8 +87,7 @@ public class GameMaster : MonoBehaviour
         lvlCompletedTxt.text = "Level " + SceneManager.GetActiveScene().name + " Passed";
         PlayerPrefs.SetString(SceneManager.GetActiveScene().name, "1");
         AdManager.instance.ShowAd(string.Empty);
-        GameObject temp = GameObject.Find("Icon");
-        iTween.ScaleTo(temp, iTween.Hash("x", 1.2, "y", 1.2, "z", 1.2, "easeType", iTween.EaseType.linear, "loopType", iTween.LoopType.pingPong));
+        iTween.ScaleTo(GameObject.Find("Icon"), iTween.Hash("x", 1.2, "y", 1.2, "z", 1.2, "easeType", iTween.EaseType.linear, "loopType", iTween.LoopType.pingPong));
     }
 
     public void LevelSelection()
