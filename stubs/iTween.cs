@@ -45,7 +45,7 @@ public class iTween : MonoBehaviour
         {
             if (!args.ContainsKey("xyz"[i].ToString())) continue;
             var value = Convert.ToSingle(args["xyz"[i].ToString()]) * unit;
-            tween.amount[i] = by ? value : property == "rotation" ? ((value - start[i]) % 360 + 540) % 360 - 180 : value - start[i];
+            tween.amount[i] = by ? value : property == "rotation" ? Mathf.DeltaAngle(start[i], value) : value - start[i];
         }
         return tween;
     }
